@@ -1,0 +1,166 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Autodesk.CodeChecking.Concrete
+{
+    public partial class Concrete:IRCSolverMember, IDisposable
+    {
+        /// <summary>
+        /// Points at a native concrete record of 80 bytes; the first int in that record holds the
+        /// stress-strain relation code.
+        /// </summary>
+        private unsafe RcUtils.CONCRETE* m_Concrete;
+
+        internal unsafe RcUtils.CONCRETE* getConcrete()
+        {
+            return this.m_Concrete;
+        }
+
+        /// <summary>
+        /// Frees the native record with the same 80-byte size used when it was allocated. No guard
+        /// flag is kept here, so a second call would free the same pointer again.
+        /// </summary>
+        unsafe void ReleaseNative()
+        {
+            Module1.delete(m_Concrete, 80ul);
+        }
+
+        /// <summary>
+        /// Each SetStrainStressModel* method sets the relation code first and then only the
+        /// parameters that relation uses. Parameters left over from an earlier relation stay in the
+        /// record unchanged.
+        /// </summary>
+        public void SetStrainStressModelRectangular(double designStrength, double strainUltimateLimit, double modulusOfElasticity, double effectiveHeightReductionFactor)
+        {
+            StrainStressModel = StressDiagramType.Rectangular;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+            EffectiveHeightReductionFactor = effectiveHeightReductionFactor;
+        }
+
+        public void SetStrainStressModelLinear(double designStrength, double strainUltimateLimit, double modulusOfElasticity)
+        {
+            StrainStressModel = StressDiagramType.Linear;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+        }
+
+        public void SetStrainStressModelParabolicRectangular(double designStrength, double strainUltimateLimit, double modulusOfElasticity, double strainRelationChangeOver)
+        {
+            StrainStressModel = StressDiagramType.ParabolicRectangular;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+            StrainRelationChangeOver = strainRelationChangeOver;
+        }
+
+        public void SetStrainStressModelBiLinear(double designStrength, double strainUltimateLimit, double modulusOfElasticity, double strainRelationChangeOver)
+        {
+            StrainStressModel = StressDiagramType.Bilinear;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+            StrainRelationChangeOver = strainRelationChangeOver;
+        }
+
+        /// <summary>
+        /// The tri-linear model is stored under the BilinearRectangular code (9), so reading
+        /// StrainStressModel back returns BilinearRectangular, not a separate tri-linear value.
+        /// </summary>
+        public void SetStrainStressModelTriLinear(double designStrength, double strainUltimateLimit, double modulusOfElasticity, double strainFirstRelationChangeOver, double stressCoeffAtFirstRelationChangeOver, double strainRelationChangeOver)
+        {
+            StrainStressModel = StressDiagramType.BilinearRectangular;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+            StrainRelationChangeOver = strainRelationChangeOver;
+            StrainFirstRelationChangeOver = strainFirstRelationChangeOver;
+            StressCoeffAtFirstRelationChangeOver = stressCoeffAtFirstRelationChangeOver;
+        }
+
+        public void SetStrainStressModelPowerRectangular(double designStrength, double strainUltimateLimit, double modulusOfElasticity, double strainRelationChangeOver, double power)
+        {
+            StrainStressModel = StressDiagramType.PowerRectangular;
+            DesignStrength = designStrength;
+            StrainUltimateLimit = strainUltimateLimit;
+            ModulusOfElasticity = modulusOfElasticity;
+            StrainRelationChangeOver = strainRelationChangeOver;
+            Power = power;
+        }
+
+        /// <summary>
+        /// Maps the native integer code to the enum in both directions. The codes 1, 2, 5, 6, 7 and
+        /// 9 must match the native engine exactly. Any other stored code makes the getter throw.
+        /// </summary>
+        public unsafe StressDiagramType StrainStressModel
+        {
+            get
+            {
+                switch (*(int*)m_Concrete)
+                {
+                    case 1:
+                        return StressDiagramType.Rectangular;
+                    case 2:
+                        return StressDiagramType.Linear;
+                    case 5:
+                        return StressDiagramType.Bilinear;
+                    case 6:
+                        return StressDiagramType.ParabolicRectangular;
+                    case 7:
+                        return StressDiagramType.PowerRectangular;
+                    case 9:
+                        return StressDiagramType.BilinearRectangular;
+                }
+                // Reached when the native record holds a code with no enum mapping, for example
+                // one written by the engine itself.
+                throw new ArgumentException("Unsupported stress-strain relation", ConcreteExceptionEnum.StressDiagType.ToString());
+            }
+            set
+            {
+                switch (value)
+                {
+                    case StressDiagramType.Rectangular:
+                        *(int*)m_Concrete = 1;
+                        break;
+                    case StressDiagramType.Linear:
+                        *(int*)m_Concrete = 2;
+                        break;
+                    case StressDiagramType.Bilinear:
+                        *(int*)m_Concrete = 5;
+                        break;
+                    case StressDiagramType.ParabolicRectangular:
+                        *(int*)m_Concrete = 6;
+                        break;
+                    case StressDiagramType.PowerRectangular:
+                        *(int*)m_Concrete = 7;
+                        break;
+                    case StressDiagramType.BilinearRectangular:
+                        *(int*)m_Concrete = 9;
+                        break;
+                    default:
+                        throw new ArgumentException("Unsupported stress-strain relation", ConcreteExceptionEnum.StressDiagType.ToString());
+                }
+            }
+        }
+
+        /// <summary>
+        /// The native record is freed only when disposing explicitly; a finalizer-style call with
+        /// false does nothing here.
+        /// </summary>
+        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (A_0)
+            {
+                Module1.delete(m_Concrete, 80ul);
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

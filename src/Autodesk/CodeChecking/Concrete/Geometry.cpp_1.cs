@@ -1,0 +1,160 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace Autodesk.CodeChecking.Concrete
+{
+    public partial class Geometry:IRCSolverMember, System.Collections.IEnumerable, IDisposable
+    {
+        private bool m_bIsDisposed;
+        /// <summary>
+        /// Set by Add and Clear, and reset by SelfTest. Area and the moment-of-inertia getters call
+        /// SelfTest before reading.
+        /// </summary>
+        private bool m_bSelfTestIsNeed;
+        private unsafe RcUtils.RcGeometry* m_Geometry;
+
+        internal unsafe RcUtils.RcGeometry* getGeometry()
+        {
+            return this.m_Geometry;
+        }
+
+        internal override void SelfTest()
+        {
+            if (this.m_bSelfTestIsNeed)
+            {
+                this.m_bSelfTestIsNeed = false;
+            }
+        }
+
+        void Destroy()
+        {
+            ReleaseNative();
+        }
+
+        /// <summary>
+        /// The disposed flag makes this idempotent, so Dispose and Destroy can both run without
+        /// freeing twice. The native cleanup call runs before the 176-byte block is freed.
+        /// </summary>
+        unsafe void ReleaseNative()
+        {
+            if (!this.m_bIsDisposed)
+            {
+                this.m_bIsDisposed = true;
+                RcUtils.RcGeometry* ptr = this.m_Geometry;
+                if (ptr != null)
+                {
+                    Module1.gk(ptr);
+                    Module1.delete(ptr, 176ul);
+                }
+            }
+        }
+
+        public unsafe double Area
+        {
+            get
+            {
+                SelfTest();
+                return Module1.gv(this.m_Geometry);
+            }
+        }
+
+        public unsafe double Perimeter
+        {
+            get
+            {
+                return Module1.gu(this.m_Geometry);
+            }
+        }
+
+        /// <summary>
+        /// Truncates the native unsigned count to int; this is exact only while the count is at
+        /// most int.MaxValue.
+        /// </summary>
+        public unsafe int Count
+        {
+            get
+            {
+                return (int)Module1.gm(Module1.gh(this.m_Geometry));
+            }
+        }
+
+        public unsafe double MomentOfInertiaX
+        {
+            get
+            {
+                SelfTest();
+                return Module1.gf(this.m_Geometry);
+            }
+        }
+
+        public unsafe double MomentOfInertiaY
+        {
+            get
+            {
+                SelfTest();
+                return Module1.gg(this.m_Geometry);
+            }
+        }
+
+        public unsafe void Add(double x, double y)
+        {
+            this.m_bSelfTestIsNeed = true;
+            Module1.gw(this.m_Geometry, x, y);
+        }
+
+        public unsafe void Clear()
+        {
+            this.m_bSelfTestIsNeed = true;
+            Module1.gt(this.m_Geometry);
+        }
+
+        /// <summary>
+        /// A negative value from the native call on the outline means clockwise; zero, for a
+        /// degenerate outline, reports counter-clockwise.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool isClockwiseOrientation()
+        {
+            ulong result;
+            if (0.0 > Module1.gs(Module1.gy(this.m_Geometry)))
+            {
+                result = 1uL;
+            }
+            else
+            {
+                result = 0uL;
+            }
+            return result != 0uL;
+        }
+
+        public virtual unsafe System.Collections.IEnumerator GetEnumerator()
+        {
+            return new GeometryEnum(this.m_Geometry);
+        }
+
+        /// <summary>
+        /// Both branches release the native block, so it is freed on explicit dispose as well as
+        /// from a finalizer path.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (A_0)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                ReleaseNative();
+            }
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

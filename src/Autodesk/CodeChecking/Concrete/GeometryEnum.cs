@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace Autodesk.CodeChecking.Concrete
+{
+    internal partial class GeometryEnum : System.Collections.IEnumerator
+    {
+        /// <summary>
+        /// The enumerator reads the native geometry live, so adding or clearing points while
+        /// enumerating changes the count it checks against.
+        /// </summary>
+        private unsafe RcUtils.RcGeometry* m_pGeometry;
+
+        private int position;
+
+        public unsafe GeometryEnum(RcUtils.RcGeometry* pGeometry)
+        {
+            // Starts before the first point, as IEnumerator requires; the first MoveNext moves to
+            // index 0.
+            this.position = -1;
+            this.m_pGeometry = pGeometry;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public virtual unsafe bool MoveNext()
+        {
+            this.position++;
+            // Casting position to an unsigned 64-bit value lets it be compared with the native
+            // unsigned count. Position is never negative at this point, so the cast keeps its
+            // value.
+            return (ulong)(long)this.position < Module1.gm(Module1.gy(this.m_pGeometry));
+        }
+
+        public virtual void Reset()
+        {
+            this.position = -1;
+        }
+
+        public virtual object Current
+        {
+            get
+            {
+                return this.CurrentPt;
+            }
+        }
+    }
+}

@@ -1,0 +1,398 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+using System.Security;
+
+namespace Autodesk.CodeChecking.Concrete
+{
+    /// <summary>
+    /// Represent set of forces: axial force and moments in two axes
+    /// </summary>
+    public class SetOfForces
+    {
+        /// <summary>
+        /// The axial force
+        /// </summary>
+        public double AxialForce;
+        /// <summary>
+        /// The moment with respect to X axis
+        /// </summary>
+        public double MomentX;
+        /// <summary>
+        /// The moment with respect to Y axis
+        /// </summary>
+        public double MomentY;
+
+        public SetOfForces(double n, double mx, double my)
+        {
+            AxialForce = n; MomentX = mx; MomentY = my;
+        }
+
+        public SetOfForces()
+        {
+            AxialForce = 0; MomentX = 0; MomentY = 0;
+        }
+    }
+    /// <summary>
+    /// This class represents reinforced concrete solver.
+    /// </summary>
+    public partial class RCSolver : IDisposable
+    {
+        private bool m_bIsDisposed;
+        private bool m_bSolved;
+
+        private unsafe RcUtils.Section* m_pSection;
+
+        /// <summary>
+        /// The native section (960 bytes) is allocated and then built by the native constructor.
+        /// The flag frees the raw block only if that constructor throws. If allocation returned
+        /// null, m_pSection stays null.
+        /// </summary>
+        private unsafe RCSolver(Geometry geo)
+        {
+            this.m_bIsDisposed = false;
+            this.m_bSolved = false;
+            RcUtils.Section* ptr = (RcUtils.Section*)Module1.@new(960ul);
+            bool flag = false;
+            RcUtils.Section* result;
+            try
+            {
+                if (ptr != null)
+                {
+                    result = Module1.ig(ptr);
+                    flag = true;
+                }
+                else
+                {
+                    result = null;
+                    flag = true;
+                }
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    Module1.delete(ptr, 960ul);
+                }
+            }
+            this.m_pSection = result;
+            // Geometry is attached at construction, so every solver starts with an outline;
+            // concrete and steel are set later.
+            SetGeometry(geo);
+        }
+
+        private RCSolver()
+        {
+        }
+
+        /// <summary>
+        /// Maps the public result kinds to the native property selectors. Section maps to Formwork,
+        /// meaning concrete plus rebars. Any other value throws.
+        /// </summary>
+        private RcUtils.SectionProperties resType2SP(ResultType resType)
+        {
+            switch (resType)
+            {
+                case ResultType.Rebars:
+                    return RcUtils.SectionProperties.Steel;
+                case ResultType.Concrete:
+                    return RcUtils.SectionProperties.Concrete;
+                case ResultType.Section:
+                    return RcUtils.SectionProperties.Formwork;
+            }
+            throw new ArgumentException("Results are not available for this type of results", resType.ToString());
+        }
+
+        void Destroy()
+        {
+            ReleaseNative();
+        }
+
+
+        /// <summary>
+        /// Runs the native section cleanup before freeing the 960-byte block. The disposed flag
+        /// keeps a second call from doing anything.
+        /// </summary>
+        unsafe void ReleaseNative()
+        {
+            if (!this.m_bIsDisposed)
+            {
+                this.m_bIsDisposed = true;
+                RcUtils.Section* ptr = m_pSection;
+                if (ptr != null)
+                {
+                    Module1.cy(ptr);
+                    Module1.delete(ptr, 960ul);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the concrete material for the section.
+        /// </summary>
+        /// <param name="concrete">Solver for the Concrete class object (<see cref="Autodesk.CodeChecking.Concrete.Concrete"/>)</param>
+        public unsafe void SetConcrete(Concrete concrete)
+        {
+            this.m_bSolved = false;
+            concrete.SelfTest();
+            Module1.ie(this.m_pSection, concrete.getConcrete());
+        }
+
+        /// <summary>
+        /// Gets the concrete object (<see cref="Autodesk.CodeChecking.Concrete.Concrete"/>) from the section.
+        /// </summary>
+        /// <returns>The concrete object.</returns>
+        public unsafe Concrete GetConcrete()
+        {
+            // Get* methods wrap the section's own native member in a new managed object. Disposing
+            // that wrapper frees memory the section still points to.
+            return new Concrete(Module1.ic(this.m_pSection));
+        }
+        /// <summary>
+        /// Sets the steel for the section.
+        /// </summary>
+        /// <param name="steel">Solver for the Steel class object (<see cref="Autodesk.CodeChecking.Concrete.Steel"/>)</param>
+        public unsafe void SetSteel(Steel steel)
+        {
+            this.m_bSolved = false;
+            steel.SelfTest();
+            Module1.ib(this.m_pSection, steel.getSteel());
+        }
+
+        /// <summary>
+        /// Gets the steel object (<see cref="Autodesk.CodeChecking.Concrete.Steel"/>) from the section.
+        /// </summary>
+        /// <returns>The steel object</returns>
+        public unsafe Steel GetSteel()
+        {
+            return new Steel(Module1.ia(this.m_pSection));
+        }
+
+        /// <summary>
+        /// Sets the geometry for the section.
+        /// </summary>
+        /// <param name="geometry">Solver for the Geometry class object (<see cref="Autodesk.CodeChecking.Concrete.Geometry"/>)</param>
+        public unsafe void SetGeometry(Geometry geometry)
+        {
+            this.m_bSolved = false;
+            geometry.SelfTest();
+            Module1.hz(this.m_pSection, geometry.getGeometry());
+        }
+        /// <summary>
+        /// Gets the geometry object (<see cref="Autodesk.CodeChecking.Concrete.Geometry"/>) from the section.
+        /// </summary>
+        /// <returns>Geometry of this concrete section</returns>
+        public unsafe Geometry GetGeometry()
+        {
+            return new Geometry(Module1.hy(this.m_pSection));
+        }
+
+        /// <summary>
+        /// Gets the area of concrete section, rebar section or section (concrete + rebar) (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetArea(ResultType resType)
+        {
+            return Module1.hv(m_pSection, resType2SP(resType));
+        }
+
+        /// <summary>
+        /// Gets the moment of inertia of the section (concrete + rebar) about x axis.
+        /// </summary>
+        /// <param name="distance">Distance from rebar center(rebar area used only) to elastic axis(Distance = centerX - neutAxDistance). Distance - is 0 by default.</param>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentOfInertiaX(double distance, ResultType resType)
+        {
+            return Module1.hu(m_pSection, resType2SP(resType), distance);
+        }
+
+        /// <summary>
+        /// Gets the moment of inertia of the section (concrete + rebar) about x axis.
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentOfInertiaX(ResultType resType)
+        {
+            // A distance of 0 means the axis through the reference point, the same as passing 0 to
+            // the overload that takes a distance.
+            return Module1.hu(m_pSection, resType2SP(resType), 0);
+        }
+
+        /// <summary>
+        /// Gets the moment of inertia of the section (concrete + rebar) about y axis.
+        /// </summary>
+        /// <param name="distance">Distance from rebar center(rebar area used only) to elastic axis(Distance = centerY - neutAxDistance). Distance - is 0 by default.</param>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentOfInertiaY(double distance, ResultType resType)
+        {
+            return Module1.ht(m_pSection, resType2SP(resType), distance);
+        }
+
+        /// <summary>
+        /// Gets the moment of inertia of the section (concrete + rebar) about y axis.
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentOfInertiaY(ResultType resType)
+        {
+            return Module1.ht(m_pSection, resType2SP(resType), 0);
+        }
+
+        /// <summary>
+        /// Gets the moment of the first order of the section (concrete + rebar) about x axis.
+        /// </summary>
+        /// <param name="distance">Distance to the axis where Moment computed [meters]</param>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentFirstX(double distance, ResultType resType)
+        {
+            return Module1.hr(m_pSection, resType2SP(resType), distance);
+        }
+
+        /// <summary>
+        /// Gets the moment of the first order of the section (concrete + rebar) about x axis.
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentFirstX(ResultType resType)
+        {
+            return Module1.hr(m_pSection, resType2SP(resType), 0);
+        }
+
+        /// <summary>
+        /// Gets the moment of the first order of the section (concrete + rebar) about y axis.
+        /// </summary>
+        /// <param name="distance">Distance to the axis where Moment computed [meters]</param>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentFirstY(double distance, ResultType resType)
+        {
+            return Module1.hq(m_pSection, resType2SP(resType), distance);
+        }
+
+        /// <summary>
+        /// Gets the moment of the first order of the section (concrete + rebar) about y axis.
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe double GetMomentFirstY(ResultType resType)
+        {
+            return Module1.hq(m_pSection, resType2SP(resType), 0);
+        }
+
+        /// <summary>
+        /// Checks the members the section holds now, not the objects that were passed in. The
+        /// temporary wrappers are never disposed, so they do not free the section's members.
+        /// </summary>
+        private unsafe void CheckMembers()
+        {
+            new Concrete(Module1.ic(m_pSection)).SelfTest();
+            new Steel(Module1.ia(m_pSection)).SelfTest();
+            new Geometry(Module1.hy(m_pSection)).SelfTest();
+        }
+
+        private void CheckResultsAvailability()
+        {
+            if (!this.m_bSolved)
+            {
+                throw new ArgumentException("Results not available(Section not calculated)");
+            }
+        }
+
+        /// <summary>
+        /// The method creates section using geometry. Project succeed to calculate its properties
+        /// </summary>
+        /// <param name="geometry">Object that defines geometric parameters of the section</param>
+        public static RCSolver CreateNewSolver(Geometry geometry)
+        {
+            return new RCSolver(geometry);
+        }
+
+        private unsafe void solveResistance_(double designAxialForce, double designMomentX, double designMomentY)
+        {
+            CheckMembers();
+            this.RebarTest();
+            // Both moments are negated before reaching the engine, so the engine uses the opposite
+            // moment sign convention to this API. The native result sets m_bSolved before anything
+            // is thrown.
+            byte b = (Module1.ho(this.m_pSection, designAxialForce, -designMomentX, -designMomentY)) ? (byte)1 : (byte)0;
+            this.m_bSolved = (b != 0);
+            if (b == 0)
+                throw new System.Exception("Internal error in the SolveResistance method.");
+        }
+
+        /// <summary>
+        /// Solves for the resisting moment about one axis under a given axial force. A failed solve
+        /// leaves m_bSolved false and then throws.
+        /// </summary>
+        private unsafe void solveResistanceM_(double actingAxialForce, Axis axis, [MarshalAs(UnmanagedType.U1)] bool resultAsPositive)
+        {
+            CheckMembers();
+            this.RebarTest();
+            if (axis == Axis.XAxis)
+            {
+                this.m_bSolved = Module1.ho(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.XAxis, resultAsPositive);
+            }
+            else
+            {
+                this.m_bSolved = Module1.ho(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.YAxis, resultAsPositive);
+            }
+            if (!this.m_bSolved)
+                throw new Exception("Internal error in the SolveResistanceM method.");
+        }
+
+        /// <summary>
+        /// Gets the position of the neutral axis.
+        /// <para>The distances are positive for concrete compression.</para>
+        /// </summary>
+        /// <returns>The distance between center of the section and the neutral axis [meters]</returns>
+        public unsafe double GetNeutralAxisDistance()
+        {
+            if (!this.m_bSolved)
+            {
+                throw new System.Exception("Calculation are not performed.");
+            }
+            return Module1.hj(m_pSection);
+        }
+
+        /// <summary>
+        /// Gets the angle with respect to X axis of the neutral axis.
+        /// </summary>
+        /// <returns>The angle to the neutral axis [rad]</returns>
+        public unsafe double GetNeutralAxisAngle()
+        {
+            if (!this.m_bSolved)
+            {
+                throw new Exception("Calculation are not performed.");
+            }
+            return Module1.hi(m_pSection);
+        }
+
+        /// <summary>
+        /// Gets the total area of concrete in compression region of the section.
+        /// </summary>
+        /// <returns>The area of concrete part in compression [m^2]</returns>
+        public unsafe double GetConcreteStressArea()
+        {
+            if (!this.m_bSolved)
+            {
+                throw new System.Exception("Calculation are not performed.");
+            }
+            return Module1.hh(m_pSection);
+        }
+
+        /// <summary>
+        /// Both paths release the native section, whether disposing explicitly or from a finalizer.
+        /// </summary>
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (A_0)
+            {
+                ReleaseNative();
+                return;
+            }
+            ReleaseNative();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

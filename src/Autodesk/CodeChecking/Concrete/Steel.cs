@@ -1,0 +1,79 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Runtime.ExceptionServices;
+
+namespace Autodesk.CodeChecking.Concrete
+{
+    public partial class Steel:IRCSolverMember, IDisposable
+    {
+        private bool m_bIsDisposed;
+        private unsafe RcUtils.STEEL* m_Steel;
+
+        void Destroy()
+        {
+            ReleaseNative();
+        }
+
+        /// <summary>
+        /// The guard flag keeps the 40-byte native steel record from being freed twice.
+        /// </summary>
+        unsafe void ReleaseNative()
+        {
+            if (!this.m_bIsDisposed)
+            {
+                this.m_bIsDisposed = true;
+                Module1.delete(m_Steel, 40ul);
+            }
+        }
+
+        internal unsafe RcUtils.STEEL* getSteel()
+        {
+            return this.m_Steel;
+        }
+
+        /// <summary>
+        /// The modulus is the first double of the native steel record.
+        /// </summary>
+        public unsafe double ModulusOfElasticity
+        {
+            get
+            {
+                return *(double*)m_Steel;
+            }
+            set
+            {
+                // Zero and negative values are rejected before the native record is written, so
+                // the stored modulus stays positive.
+                if (value <= 0.0)
+                {
+                    throw new ArgumentException("The concrete modulus of elasticity (Young modulus) must greater than 0.0", SteelExceptionEnum.ModulusOfElasticity.ToString());
+                }
+                *(double*)m_Steel = value;
+            }
+        }
+
+        private unsafe double StrainToStress(double Strain)
+        {
+            return Module1.ih(Strain, m_Steel);
+        }
+
+        [HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (A_0)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                ReleaseNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}
