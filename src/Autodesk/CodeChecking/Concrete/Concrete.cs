@@ -10,6 +10,25 @@ namespace Autodesk.CodeChecking.Concrete
         /// stress-strain relation code.
         /// </summary>
         private unsafe RcUtils.CONCRETE* m_Concrete;
+        private bool m_bIsDisposed;
+
+        /// <summary>
+        /// A new concrete holds the Rectangular relation with all its parameters 0.
+        /// </summary>
+        public unsafe Concrete()
+        {
+            m_Concrete = (RcUtils.CONCRETE*)Module1.@new(80ul);
+            StrainStressModel = StressDiagramType.Rectangular;
+        }
+
+        /// <summary>
+        /// Wraps a record the solver owns; disposing this wrapper frees nothing.
+        /// </summary>
+        internal unsafe Concrete(RcUtils.CONCRETE* concrete)
+        {
+            m_Concrete = concrete;
+            m_bIsDisposed = true;
+        }
 
         internal unsafe RcUtils.CONCRETE* getConcrete()
         {
@@ -17,12 +36,90 @@ namespace Autodesk.CodeChecking.Concrete
         }
 
         /// <summary>
-        /// Frees the native record with the same 80-byte size used when it was allocated. No guard
-        /// flag is kept here, so a second call would free the same pointer again.
+        /// Frees the native record with the same 80-byte size used when it was allocated. The guard
+        /// flag keeps a second call from freeing it again.
         /// </summary>
         unsafe void ReleaseNative()
         {
-            Module1.delete(m_Concrete, 80ul);
+            if (!this.m_bIsDisposed)
+            {
+                this.m_bIsDisposed = true;
+                Module1.delete(m_Concrete, 80ul);
+            }
+        }
+
+        /// <summary>
+        /// Throws when the stored relation is unsupported or the modulus of elasticity is not
+        /// greater than 0.0.
+        /// </summary>
+        internal override void SelfTest()
+        {
+            // Reading the relation throws for an unsupported code.
+            _ = StrainStressModel;
+            if (ModulusOfElasticity <= 0.0)
+            {
+                throw new ArgumentException("The concrete modulus of elasticity must be greater than 0.0", ConcreteExceptionEnum.ModulusOfElasticity.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Each parameter setter rejects zero and negative values before the record is written.
+        /// </summary>
+        private static double Positive(double value, ConcreteExceptionEnum name)
+        {
+            if (value <= 0.0)
+            {
+                throw new ArgumentException("The concrete " + name + " must be greater than 0.0", name.ToString());
+            }
+            return value;
+        }
+
+        public unsafe double DesignStrength
+        {
+            get { return m_Concrete->DesignStrength; }
+            set { m_Concrete->DesignStrength = Positive(value, ConcreteExceptionEnum.DesignStrength); }
+        }
+
+        public unsafe double StrainUltimateLimit
+        {
+            get { return m_Concrete->StrainUltimateLimit; }
+            set { m_Concrete->StrainUltimateLimit = Positive(value, ConcreteExceptionEnum.StrainUltimateLimit); }
+        }
+
+        public unsafe double ModulusOfElasticity
+        {
+            get { return m_Concrete->ModulusOfElasticity; }
+            set { m_Concrete->ModulusOfElasticity = Positive(value, ConcreteExceptionEnum.ModulusOfElasticity); }
+        }
+
+        public unsafe double EffectiveHeightReductionFactor
+        {
+            get { return m_Concrete->EffectiveHeightReductionFactor; }
+            set { m_Concrete->EffectiveHeightReductionFactor = Positive(value, ConcreteExceptionEnum.EffectiveHeightReductionFactor); }
+        }
+
+        public unsafe double StrainRelationChangeOver
+        {
+            get { return m_Concrete->StrainRelationChangeOver; }
+            set { m_Concrete->StrainRelationChangeOver = Positive(value, ConcreteExceptionEnum.StrainRelationChangeOver); }
+        }
+
+        public unsafe double StrainFirstRelationChangeOver
+        {
+            get { return m_Concrete->StrainFirstRelationChangeOver; }
+            set { m_Concrete->StrainFirstRelationChangeOver = Positive(value, ConcreteExceptionEnum.StrainFirstRelationChangeOver); }
+        }
+
+        public unsafe double StressCoeffAtFirstRelationChangeOver
+        {
+            get { return m_Concrete->StressCoeffAtFirstRelationChangeOver; }
+            set { m_Concrete->StressCoeffAtFirstRelationChangeOver = Positive(value, ConcreteExceptionEnum.StressCoeffAtFirstRelationChangeOver); }
+        }
+
+        public unsafe double Power
+        {
+            get { return m_Concrete->Power; }
+            set { m_Concrete->Power = Positive(value, ConcreteExceptionEnum.Power); }
         }
 
         /// <summary>
@@ -153,7 +250,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             if (A_0)
             {
-                Module1.delete(m_Concrete, 80ul);
+                ReleaseNative();
             }
         }
 

@@ -16,6 +16,20 @@ namespace Autodesk.CodeChecking.Concrete
         private bool m_bSelfTestIsNeed;
         private unsafe RcUtils.RcGeometry* m_Geometry;
 
+        public unsafe Geometry()
+        {
+            m_Geometry = (RcUtils.RcGeometry*)Module1.@new(176ul);
+        }
+
+        /// <summary>
+        /// Wraps a record the solver owns; disposing this wrapper frees nothing.
+        /// </summary>
+        internal unsafe Geometry(RcUtils.RcGeometry* geometry)
+        {
+            m_Geometry = geometry;
+            m_bIsDisposed = true;
+        }
+
         internal unsafe RcUtils.RcGeometry* getGeometry()
         {
             return this.m_Geometry;

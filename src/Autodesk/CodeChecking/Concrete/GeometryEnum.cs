@@ -37,6 +37,15 @@ namespace Autodesk.CodeChecking.Concrete
             this.position = -1;
         }
 
+        private unsafe Point2D CurrentPt
+        {
+            get
+            {
+                double* pt = Module1.gp(Module1.gy(this.m_pGeometry), (ulong)this.position);
+                return new Point2D(pt[0], pt[1]);
+            }
+        }
+
         public virtual object Current
         {
             get

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Runtime.ExceptionServices;
 using System.Security;
@@ -145,7 +146,7 @@ namespace Autodesk.CodeChecking.Concrete
         public unsafe Concrete GetConcrete()
         {
             // Get* methods wrap the section's own native member in a new managed object. Disposing
-            // that wrapper frees memory the section still points to.
+            // that wrapper frees nothing; the section keeps its member.
             return new Concrete(Module1.ic(this.m_pSection));
         }
         /// <summary>
@@ -185,6 +186,22 @@ namespace Autodesk.CodeChecking.Concrete
         public unsafe Geometry GetGeometry()
         {
             return new Geometry(Module1.hy(this.m_pSection));
+        }
+
+        /// <summary>
+        /// Sets the rebars of the section, in place of the ones it had.
+        /// </summary>
+        /// <param name="rebars">The rebars (<see cref="Autodesk.CodeChecking.Concrete.Rebar"/>); the section keeps copies of them</param>
+        public unsafe void SetRebars(List<Rebar> rebars)
+        {
+            this.m_bSolved = false;
+            double* bars = Module1.hx(this.m_pSection, (ulong)rebars.Count);
+            for (int i = 0; i < rebars.Count; i++)
+            {
+                bars[3 * i] = rebars[i].X;
+                bars[3 * i + 1] = rebars[i].Y;
+                bars[3 * i + 2] = rebars[i].Area;
+            }
         }
 
         /// <summary>
@@ -285,6 +302,33 @@ namespace Autodesk.CodeChecking.Concrete
             new Geometry(Module1.hy(m_pSection)).SelfTest();
         }
 
+        /// <summary>
+        /// Throws when a rebar centre lies outside the outline (a ray from it to +x crosses the
+        /// outline an even number of times).
+        /// </summary>
+        private unsafe void RebarTest()
+        {
+            RcUtils.RcGeometry* geometry = Module1.hy(m_pSection);
+            ulong count = Module1.gm(geometry);
+            for (ulong i = 0; i < m_pSection->BarCount; i++)
+            {
+                double x = m_pSection->Bars[3 * i], y = m_pSection->Bars[3 * i + 1];
+                bool inside = false;
+                for (ulong j = 0, k = count - 1; j < count; k = j++)
+                {
+                    double* p = Module1.gp(geometry, j), q = Module1.gp(geometry, k);
+                    if ((p[1] > y) != (q[1] > y) && x < p[0] + (y - p[1]) * (q[0] - p[0]) / (q[1] - p[1]))
+                    {
+                        inside = !inside;
+                    }
+                }
+                if (!inside)
+                {
+                    throw new RCArgumentException(this, "A rebar centre lies outside the section outline", "rebars");
+                }
+            }
+        }
+
         private void CheckResultsAvailability()
         {
             if (!this.m_bSolved)
@@ -300,6 +344,41 @@ namespace Autodesk.CodeChecking.Concrete
         public static RCSolver CreateNewSolver(Geometry geometry)
         {
             return new RCSolver(geometry);
+        }
+
+        /// <summary>
+        /// Solves the ultimate state of the section under the design axial force, with the
+        /// resisting moment in the direction of the design moments.
+        /// </summary>
+        /// <param name="designAxialForce">The axial force, positive in compression [N]</param>
+        /// <param name="designMomentX">The moment about X, positive when it compresses the fibres above the centre [N*m]</param>
+        /// <param name="designMomentY">The moment about Y, positive when it compresses the fibres right of the centre [N*m]</param>
+        public void SolveResistance(double designAxialForce, double designMomentX, double designMomentY)
+        {
+            solveResistance_(designAxialForce, designMomentX, designMomentY);
+        }
+
+        /// <summary>
+        /// Solves the resisting moment about one axis under the acting axial force.
+        /// </summary>
+        /// <param name="actingAxialForce">The axial force, positive in compression [N]</param>
+        /// <param name="axis">The axis of the moment</param>
+        /// <param name="resultAsPositive">Asks for a positive moment when true, a negative one when false</param>
+        public void SolveResistanceM(double actingAxialForce, Axis axis, bool resultAsPositive)
+        {
+            solveResistanceM_(actingAxialForce, axis, resultAsPositive);
+        }
+
+        /// <summary>
+        /// Gets the forces of the solved state: of the rebars, the concrete or the whole section.
+        /// </summary>
+        /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
+        public unsafe SetOfForces GetForces(ResultType resType)
+        {
+            CheckResultsAvailability();
+            double* forces = Module1.hg(m_pSection, resType2SP(resType));
+            // The engine's moments have the opposite sign to this API's.
+            return new SetOfForces(forces[0], -forces[1], -forces[2]);
         }
 
         private unsafe void solveResistance_(double designAxialForce, double designMomentX, double designMomentY)

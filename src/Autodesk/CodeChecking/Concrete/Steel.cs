@@ -9,6 +9,31 @@ namespace Autodesk.CodeChecking.Concrete
         private bool m_bIsDisposed;
         private unsafe RcUtils.STEEL* m_Steel;
 
+        /// <summary>
+        /// A new steel has a modulus of elasticity of 0.
+        /// </summary>
+        public unsafe Steel()
+        {
+            m_Steel = (RcUtils.STEEL*)Module1.@new(40ul);
+        }
+
+        /// <summary>
+        /// Wraps a record the solver owns; disposing this wrapper frees nothing.
+        /// </summary>
+        internal unsafe Steel(RcUtils.STEEL* steel)
+        {
+            m_Steel = steel;
+            m_bIsDisposed = true;
+        }
+
+        internal override void SelfTest()
+        {
+            if (ModulusOfElasticity <= 0.0)
+            {
+                throw new ArgumentException("The steel modulus of elasticity must be greater than 0.0", SteelExceptionEnum.ModulusOfElasticity.ToString());
+            }
+        }
+
         void Destroy()
         {
             ReleaseNative();
