@@ -60,7 +60,7 @@ namespace Autodesk.CodeChecking.Concrete
                 RcUtils.RcGeometry* ptr = this.m_Geometry;
                 if (ptr != null)
                 {
-                    Module1.gk(ptr);
+                    Module1.ReleasePoints(ptr);
                     Module1.delete(ptr, 176ul);
                 }
             }
@@ -71,7 +71,7 @@ namespace Autodesk.CodeChecking.Concrete
             get
             {
                 SelfTest();
-                return Module1.gv(this.m_Geometry);
+                return Module1.OutlineArea(this.m_Geometry);
             }
         }
 
@@ -79,7 +79,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             get
             {
-                return Module1.gu(this.m_Geometry);
+                return Module1.OutlinePerimeter(this.m_Geometry);
             }
         }
 
@@ -91,7 +91,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             get
             {
-                return (int)Module1.gm(Module1.gh(this.m_Geometry));
+                return (int)Module1.PointCount(Module1.GetConstPoints(this.m_Geometry));
             }
         }
 
@@ -100,7 +100,7 @@ namespace Autodesk.CodeChecking.Concrete
             get
             {
                 SelfTest();
-                return Module1.gf(this.m_Geometry);
+                return Module1.OutlineMomentOfInertiaX(this.m_Geometry);
             }
         }
 
@@ -109,20 +109,20 @@ namespace Autodesk.CodeChecking.Concrete
             get
             {
                 SelfTest();
-                return Module1.gg(this.m_Geometry);
+                return Module1.OutlineMomentOfInertiaY(this.m_Geometry);
             }
         }
 
         public unsafe void Add(double x, double y)
         {
             this.m_bSelfTestIsNeed = true;
-            Module1.gw(this.m_Geometry, x, y);
+            Module1.AddPoint(this.m_Geometry, x, y);
         }
 
         public unsafe void Clear()
         {
             this.m_bSelfTestIsNeed = true;
-            Module1.gt(this.m_Geometry);
+            Module1.ClearPoints(this.m_Geometry);
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Autodesk.CodeChecking.Concrete
         public unsafe bool isClockwiseOrientation()
         {
             ulong result;
-            if (0.0 > Module1.gs(Module1.gy(this.m_Geometry)))
+            if (0.0 > Module1.SignedArea(Module1.GetPoints(this.m_Geometry)))
             {
                 result = 1uL;
             }

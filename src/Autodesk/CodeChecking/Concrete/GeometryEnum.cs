@@ -29,7 +29,7 @@ namespace Autodesk.CodeChecking.Concrete
             // Casting position to an unsigned 64-bit value lets it be compared with the native
             // unsigned count. Position is never negative at this point, so the cast keeps its
             // value.
-            return (ulong)(long)this.position < Module1.gm(Module1.gy(this.m_pGeometry));
+            return (ulong)(long)this.position < Module1.PointCount(Module1.GetPoints(this.m_pGeometry));
         }
 
         public virtual void Reset()
@@ -41,7 +41,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             get
             {
-                double* pt = Module1.gp(Module1.gy(this.m_pGeometry), (ulong)this.position);
+                double* pt = Module1.GetPoint(Module1.GetPoints(this.m_pGeometry), (ulong)this.position);
                 return new Point2D(pt[0], pt[1]);
             }
         }

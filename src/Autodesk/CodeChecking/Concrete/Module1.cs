@@ -11,20 +11,20 @@ namespace Autodesk.CodeChecking.Concrete
     /// </summary>
     internal static unsafe class Module1
     {
-        // @new: allocates a zeroed block of size bytes
+        // Allocates a zeroed block of size bytes
         internal static void* @new(ulong size)
         {
             return NativeMemory.AllocZeroed((nuint)size);
         }
 
-        // delete: frees a block from @new
+        // Frees a block from @new
         internal static void delete(void* block, ulong size)
         {
             NativeMemory.Free(block);
         }
 
-        // gw: adds a point to the outline
-        internal static void gw(RcUtils.RcGeometry* g, double x, double y)
+        // Adds a point to the outline
+        internal static void AddPoint(RcUtils.RcGeometry* g, double x, double y)
         {
             if (g->Count == g->Capacity)
             {
@@ -36,79 +36,79 @@ namespace Autodesk.CodeChecking.Concrete
             g->Count++;
         }
 
-        // gt: removes every point of the outline
-        internal static void gt(RcUtils.RcGeometry* g)
+        // Removes every point of the outline
+        internal static void ClearPoints(RcUtils.RcGeometry* g)
         {
             g->Count = 0;
         }
 
-        // gk: releases the outline's points
-        internal static void gk(RcUtils.RcGeometry* g)
+        // Releases the outline's points
+        internal static void ReleasePoints(RcUtils.RcGeometry* g)
         {
             NativeMemory.Free(g->Points);
             *g = default;
         }
 
-        // gh: the outline's point list, to read
-        internal static RcUtils.RcGeometry* gh(RcUtils.RcGeometry* g)
+        // The outline's point list, to read
+        internal static RcUtils.RcGeometry* GetConstPoints(RcUtils.RcGeometry* g)
         {
             return g;
         }
 
-        // gy: the outline's point list
-        internal static RcUtils.RcGeometry* gy(RcUtils.RcGeometry* g)
+        // The outline's point list
+        internal static RcUtils.RcGeometry* GetPoints(RcUtils.RcGeometry* g)
         {
             return g;
         }
 
-        // gm: the number of points in a point list
-        internal static ulong gm(RcUtils.RcGeometry* g)
+        // The number of points in a point list
+        internal static ulong PointCount(RcUtils.RcGeometry* g)
         {
             return g->Count;
         }
 
-        // gp: the (x, y) pair of point i of a point list
-        internal static double* gp(RcUtils.RcGeometry* g, ulong i)
+        // The (x, y) pair of point i of a point list
+        internal static double* GetPoint(RcUtils.RcGeometry* g, ulong i)
         {
             return g->Points + 2 * i;
         }
 
-        // gs: the signed area of a point list, positive counter-clockwise
-        internal static double gs(RcUtils.RcGeometry* g)
+        // The signed area of a point list, positive counter-clockwise
+        internal static double SignedArea(RcUtils.RcGeometry* g)
         {
             double* m = stackalloc double[5];
             Moments(g->Points, g->Count, m);
             return m[0];
         }
 
-        // gv: the area of the outline
-        internal static double gv(RcUtils.RcGeometry* g)
+        // The area of the outline
+        internal static double OutlineArea(RcUtils.RcGeometry* g)
         {
-            return Math.Abs(gs(g));
+            return Math.Abs(SignedArea(g));
         }
 
-        // gu: the perimeter of the outline, closed from the last point to the first
-        internal static double gu(RcUtils.RcGeometry* g)
+        // The perimeter of the outline, closed from the last point to the first
+        internal static double OutlinePerimeter(RcUtils.RcGeometry* g)
         {
             double perimeter = 0;
             for (ulong i = 0; i < g->Count; i++)
             {
-                double* p = gp(g, i), q = gp(g, (i + 1) % g->Count);
+                double* p = GetPoint(g, i), q = GetPoint(g, (i + 1) % g->Count);
                 perimeter += Math.Sqrt((q[0] - p[0]) * (q[0] - p[0]) + (q[1] - p[1]) * (q[1] - p[1]));
             }
             return perimeter;
         }
 
-        // gf: the second moment of the outline about the x axis through its centroid
-        internal static double gf(RcUtils.RcGeometry* g)
+        // The second moment of the outline about the x axis through its centroid
+        internal static double OutlineMomentOfInertiaX(RcUtils.RcGeometry* g)
         {
             double* m = stackalloc double[5];
             Moments(g->Points, g->Count, m);
             return Math.Abs(m[4] - m[2] * m[2] / m[0]);
         }
 
-        // gg: the second moment of the outline about the y axis through its centroid
-        internal static double gg(RcUtils.RcGeometry* g)
+        // The second moment of the outline about the y axis through its centroid
+        internal static double OutlineMomentOfInertiaY(RcUtils.RcGeometry* g)
         {
             double* m = stackalloc double[5];
             Moments(g->Points, g->Count, m);
@@ -135,14 +135,14 @@ namespace Autodesk.CodeChecking.Concrete
             }
         }
 
-        // ih: the steel stress at a strain, linear elastic
-        internal static double ih(double strain, RcUtils.STEEL* steel)
+        // The steel stress at a strain, linear elastic
+        internal static double SteelStress(double strain, RcUtils.STEEL* steel)
         {
             return steel->ModulusOfElasticity * strain;
         }
 
-        // ij: the concrete stress at a strain by the record's relation, none in tension
-        internal static double ij(double strain, RcUtils.CONCRETE* c)
+        // The concrete stress at a strain by the record's relation, none in tension
+        internal static double ConcreteStress(double strain, RcUtils.CONCRETE* c)
         {
             double fcd = c->DesignStrength, ec2 = c->StrainRelationChangeOver;
             if (strain <= 0)
@@ -172,66 +172,66 @@ namespace Autodesk.CodeChecking.Concrete
             return 0;
         }
 
-        // ig: builds an empty section in its block
-        internal static RcUtils.Section* ig(RcUtils.Section* s)
+        // Builds an empty section in its block
+        internal static RcUtils.Section* ConstructSection(RcUtils.Section* s)
         {
             *s = default;
             return s;
         }
 
-        // cy: releases the section's outline and bars before its block is freed
-        internal static void cy(RcUtils.Section* s)
+        // Releases the section's outline and bars before its block is freed
+        internal static void DestructSection(RcUtils.Section* s)
         {
-            gk(&s->Geometry);
+            ReleasePoints(&s->Geometry);
             NativeMemory.Free(s->Bars);
         }
 
-        // ie: copies the concrete into the section
-        internal static void ie(RcUtils.Section* s, RcUtils.CONCRETE* concrete)
+        // Copies the concrete into the section
+        internal static void SetConcrete(RcUtils.Section* s, RcUtils.CONCRETE* concrete)
         {
             s->Concrete = *concrete;
         }
 
-        // ic: the section's concrete
-        internal static RcUtils.CONCRETE* ic(RcUtils.Section* s)
+        // The section's concrete
+        internal static RcUtils.CONCRETE* GetConcrete(RcUtils.Section* s)
         {
             return &s->Concrete;
         }
 
-        // ib: copies the steel into the section
-        internal static void ib(RcUtils.Section* s, RcUtils.STEEL* steel)
+        // Copies the steel into the section
+        internal static void SetSteel(RcUtils.Section* s, RcUtils.STEEL* steel)
         {
             s->Steel = *steel;
         }
 
-        // ia: the section's steel
-        internal static RcUtils.STEEL* ia(RcUtils.Section* s)
+        // The section's steel
+        internal static RcUtils.STEEL* GetSteel(RcUtils.Section* s)
         {
             return &s->Steel;
         }
 
-        // hz: copies the outline's points into the section
-        internal static void hz(RcUtils.Section* s, RcUtils.RcGeometry* g)
+        // Copies the outline's points into the section
+        internal static void SetGeometry(RcUtils.Section* s, RcUtils.RcGeometry* g)
         {
             if (g == &s->Geometry)
             {
                 return;
             }
-            gt(&s->Geometry);
+            ClearPoints(&s->Geometry);
             for (ulong i = 0; i < g->Count; i++)
             {
-                gw(&s->Geometry, g->Points[2 * i], g->Points[2 * i + 1]);
+                AddPoint(&s->Geometry, g->Points[2 * i], g->Points[2 * i + 1]);
             }
         }
 
-        // hy: the section's outline
-        internal static RcUtils.RcGeometry* hy(RcUtils.Section* s)
+        // The section's outline
+        internal static RcUtils.RcGeometry* GetGeometry(RcUtils.Section* s)
         {
             return &s->Geometry;
         }
 
-        // hx: replaces the section's bars with room for n bars, (x, y, area) each, to be filled
-        internal static double* hx(RcUtils.Section* s, ulong n)
+        // Replaces the section's bars with room for n bars, (x, y, area) each, to be filled
+        internal static double* SetRebars(RcUtils.Section* s, ulong n)
         {
             NativeMemory.Free(s->Bars);
             s->Bars = (double*)NativeMemory.AllocZeroed((nuint)(3 * n * sizeof(double)));
@@ -239,32 +239,32 @@ namespace Autodesk.CodeChecking.Concrete
             return s->Bars;
         }
 
-        // hv: the area of the part
-        internal static double hv(RcUtils.Section* s, RcUtils.SectionProperties sp)
+        // The area of the part
+        internal static double GetArea(RcUtils.Section* s, RcUtils.SectionProperties sp)
         {
             return Property(s, sp, 0, 0, true);
         }
 
-        // hu: the second moment of the part about the axis y = yc + distance
-        internal static double hu(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
+        // The second moment of the part about the axis y = yc + distance
+        internal static double GetMomentOfInertiaX(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
         {
             return Property(s, sp, distance, 2, true);
         }
 
-        // ht: the second moment of the part about the axis x = xc + distance
-        internal static double ht(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
+        // The second moment of the part about the axis x = xc + distance
+        internal static double GetMomentOfInertiaY(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
         {
             return Property(s, sp, distance, 2, false);
         }
 
-        // hr: the first moment of the part about the axis y = yc + distance
-        internal static double hr(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
+        // The first moment of the part about the axis y = yc + distance
+        internal static double GetMomentFirstX(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
         {
             return Property(s, sp, distance, 1, true);
         }
 
-        // hq: the first moment of the part about the axis x = xc + distance
-        internal static double hq(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
+        // The first moment of the part about the axis x = xc + distance
+        internal static double GetMomentFirstY(RcUtils.Section* s, RcUtils.SectionProperties sp, double distance)
         {
             return Property(s, sp, distance, 1, false);
         }
@@ -294,9 +294,9 @@ namespace Autodesk.CodeChecking.Concrete
             return concrete + s->Steel.ModulusOfElasticity / s->Concrete.ModulusOfElasticity * rebars;
         }
 
-        // ho: solves the ultimate state with axial force n whose moment acts in the direction
+        // Solves the ultimate state with axial force n whose moment acts in the direction
         // (mx, my); false where no state has that axial force, or the direction is zero
-        internal static bool ho(RcUtils.Section* s, double n, double mx, double my)
+        internal static bool SolveResistance(RcUtils.Section* s, double n, double mx, double my)
         {
             const int steps = 72;
             if (mx == 0 && my == 0)
@@ -330,34 +330,34 @@ namespace Autodesk.CodeChecking.Concrete
             return false;
         }
 
-        // ho: solves the ultimate state with axial force n and a moment about one axis only, one
+        // Solves the ultimate state with axial force n and a moment about one axis only, one
         // that this API reports as positive when positive is true
-        internal static bool ho(RcUtils.Section* s, RcUtils.ProblemType problem, double n, RcUtils.AXIS_TYPE axis, bool positive)
+        internal static bool SolveResistance(RcUtils.Section* s, RcUtils.ProblemType problem, double n, RcUtils.AXIS_TYPE axis, bool positive)
         {
             double moment = positive ? -1 : 1;
-            return ho(s, n, axis == RcUtils.AXIS_TYPE.XAxis ? moment : 0, axis == RcUtils.AXIS_TYPE.YAxis ? moment : 0);
+            return SolveResistance(s, n, axis == RcUtils.AXIS_TYPE.XAxis ? moment : 0, axis == RcUtils.AXIS_TYPE.YAxis ? moment : 0);
         }
 
-        // hj: the neutral-axis distance from the centre, positive when the centre is compressed
-        internal static double hj(RcUtils.Section* s)
+        // The neutral-axis distance from the centre, positive when the centre is compressed
+        internal static double GetNeutralAxisDistance(RcUtils.Section* s)
         {
             return s->NeutralAxisDistance;
         }
 
-        // hi: the neutral-axis angle, the compressed side on the left of its direction
-        internal static double hi(RcUtils.Section* s)
+        // The neutral-axis angle, the compressed side on the left of its direction
+        internal static double GetNeutralAxisAngle(RcUtils.Section* s)
         {
             return s->NeutralAxisAngle;
         }
 
-        // hh: the area of the outline where the concrete stress is compressive
-        internal static double hh(RcUtils.Section* s)
+        // The area of the outline where the concrete stress is compressive
+        internal static double GetConcreteStressArea(RcUtils.Section* s)
         {
             return s->StressArea;
         }
 
-        // hg: the (N, Mx, My) of the part in the last solve
-        internal static double* hg(RcUtils.Section* s, RcUtils.SectionProperties sp)
+        // The (N, Mx, My) of the part in the last solve
+        internal static double* GetForces(RcUtils.Section* s, RcUtils.SectionProperties sp)
         {
             return s->Forces + 3 * (int)sp;
         }
@@ -447,14 +447,14 @@ namespace Autodesk.CodeChecking.Concrete
                 {
                     continue;
                 }
-                int strips = ij(ecu - k * (top - (3 * a + b) / 4), c) == ij(ecu - k * (top - (a + 3 * b) / 4), c) ? 1 : 50;
+                int strips = ConcreteStress(ecu - k * (top - (3 * a + b) / 4), c) == ConcreteStress(ecu - k * (top - (a + 3 * b) / 4), c) ? 1 : 50;
                 for (int j = 1; j <= strips; j++)
                 {
                     Part(g, cx, cy, nx, ny, a + (b - a) * j / strips, sign, upper);
                     double area = lower[0] - upper[0], sx = lower[1] - upper[1], sy = lower[2] - upper[2];
                     if (area > 0)
                     {
-                        double stress = ij(ecu - k * (top - (sx * nx + sy * ny) / area), c);
+                        double stress = ConcreteStress(ecu - k * (top - (sx * nx + sy * ny) / area), c);
                         f[3] += stress * area;
                         f[4] -= stress * sy;
                         f[5] -= stress * sx;
@@ -471,7 +471,7 @@ namespace Autodesk.CodeChecking.Concrete
             for (ulong i = 0; i < s->BarCount; i++)
             {
                 double x = s->Bars[3 * i] - cx, y = s->Bars[3 * i + 1] - cy;
-                double force = ih(ecu - k * (top - x * nx - y * ny), &s->Steel) * s->Bars[3 * i + 2];
+                double force = SteelStress(ecu - k * (top - x * nx - y * ny), &s->Steel) * s->Bars[3 * i + 2];
                 f[0] += force;
                 f[1] -= force * y;
                 f[2] -= force * x;
@@ -493,7 +493,7 @@ namespace Autodesk.CodeChecking.Concrete
             double* clip = stackalloc double[4 * (int)n + 2], m = stackalloc double[5];
             for (ulong i = 0; i < n; i++)
             {
-                double* p = gp(g, i), q = gp(g, (i + 1) % n);
+                double* p = GetPoint(g, i), q = GetPoint(g, (i + 1) % n);
                 double vp = (p[0] - cx) * nx + (p[1] - cy) * ny - h, vq = (q[0] - cx) * nx + (q[1] - cy) * ny - h;
                 if (vp >= 0)
                 {

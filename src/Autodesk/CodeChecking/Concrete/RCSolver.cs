@@ -60,7 +60,7 @@ namespace Autodesk.CodeChecking.Concrete
             {
                 if (ptr != null)
                 {
-                    result = Module1.ig(ptr);
+                    result = Module1.ConstructSection(ptr);
                     flag = true;
                 }
                 else
@@ -122,7 +122,7 @@ namespace Autodesk.CodeChecking.Concrete
                 RcUtils.Section* ptr = m_pSection;
                 if (ptr != null)
                 {
-                    Module1.cy(ptr);
+                    Module1.DestructSection(ptr);
                     Module1.delete(ptr, 960ul);
                 }
             }
@@ -136,7 +136,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             this.m_bSolved = false;
             concrete.SelfTest();
-            Module1.ie(this.m_pSection, concrete.getConcrete());
+            Module1.SetConcrete(this.m_pSection, concrete.getConcrete());
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             // Get* methods wrap the section's own native member in a new managed object. Disposing
             // that wrapper frees nothing; the section keeps its member.
-            return new Concrete(Module1.ic(this.m_pSection));
+            return new Concrete(Module1.GetConcrete(this.m_pSection));
         }
         /// <summary>
         /// Sets the steel for the section.
@@ -157,7 +157,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             this.m_bSolved = false;
             steel.SelfTest();
-            Module1.ib(this.m_pSection, steel.getSteel());
+            Module1.SetSteel(this.m_pSection, steel.getSteel());
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <returns>The steel object</returns>
         public unsafe Steel GetSteel()
         {
-            return new Steel(Module1.ia(this.m_pSection));
+            return new Steel(Module1.GetSteel(this.m_pSection));
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             this.m_bSolved = false;
             geometry.SelfTest();
-            Module1.hz(this.m_pSection, geometry.getGeometry());
+            Module1.SetGeometry(this.m_pSection, geometry.getGeometry());
         }
         /// <summary>
         /// Gets the geometry object (<see cref="Autodesk.CodeChecking.Concrete.Geometry"/>) from the section.
@@ -185,7 +185,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <returns>Geometry of this concrete section</returns>
         public unsafe Geometry GetGeometry()
         {
-            return new Geometry(Module1.hy(this.m_pSection));
+            return new Geometry(Module1.GetGeometry(this.m_pSection));
         }
 
         /// <summary>
@@ -195,7 +195,7 @@ namespace Autodesk.CodeChecking.Concrete
         public unsafe void SetRebars(List<Rebar> rebars)
         {
             this.m_bSolved = false;
-            double* bars = Module1.hx(this.m_pSection, (ulong)rebars.Count);
+            double* bars = Module1.SetRebars(this.m_pSection, (ulong)rebars.Count);
             for (int i = 0; i < rebars.Count; i++)
             {
                 bars[3 * i] = rebars[i].X;
@@ -210,7 +210,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetArea(ResultType resType)
         {
-            return Module1.hv(m_pSection, resType2SP(resType));
+            return Module1.GetArea(m_pSection, resType2SP(resType));
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentOfInertiaX(double distance, ResultType resType)
         {
-            return Module1.hu(m_pSection, resType2SP(resType), distance);
+            return Module1.GetMomentOfInertiaX(m_pSection, resType2SP(resType), distance);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             // A distance of 0 means the axis through the reference point, the same as passing 0 to
             // the overload that takes a distance.
-            return Module1.hu(m_pSection, resType2SP(resType), 0);
+            return Module1.GetMomentOfInertiaX(m_pSection, resType2SP(resType), 0);
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentOfInertiaY(double distance, ResultType resType)
         {
-            return Module1.ht(m_pSection, resType2SP(resType), distance);
+            return Module1.GetMomentOfInertiaY(m_pSection, resType2SP(resType), distance);
         }
 
         /// <summary>
@@ -250,7 +250,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentOfInertiaY(ResultType resType)
         {
-            return Module1.ht(m_pSection, resType2SP(resType), 0);
+            return Module1.GetMomentOfInertiaY(m_pSection, resType2SP(resType), 0);
         }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentFirstX(double distance, ResultType resType)
         {
-            return Module1.hr(m_pSection, resType2SP(resType), distance);
+            return Module1.GetMomentFirstX(m_pSection, resType2SP(resType), distance);
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentFirstX(ResultType resType)
         {
-            return Module1.hr(m_pSection, resType2SP(resType), 0);
+            return Module1.GetMomentFirstX(m_pSection, resType2SP(resType), 0);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentFirstY(double distance, ResultType resType)
         {
-            return Module1.hq(m_pSection, resType2SP(resType), distance);
+            return Module1.GetMomentFirstY(m_pSection, resType2SP(resType), distance);
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// <param name="resType">Solver for the Result Type class object (<see cref="Autodesk.CodeChecking.Concrete.ResultType"/>)</param>
         public unsafe double GetMomentFirstY(ResultType resType)
         {
-            return Module1.hq(m_pSection, resType2SP(resType), 0);
+            return Module1.GetMomentFirstY(m_pSection, resType2SP(resType), 0);
         }
 
         /// <summary>
@@ -297,9 +297,9 @@ namespace Autodesk.CodeChecking.Concrete
         /// </summary>
         private unsafe void CheckMembers()
         {
-            new Concrete(Module1.ic(m_pSection)).SelfTest();
-            new Steel(Module1.ia(m_pSection)).SelfTest();
-            new Geometry(Module1.hy(m_pSection)).SelfTest();
+            new Concrete(Module1.GetConcrete(m_pSection)).SelfTest();
+            new Steel(Module1.GetSteel(m_pSection)).SelfTest();
+            new Geometry(Module1.GetGeometry(m_pSection)).SelfTest();
         }
 
         /// <summary>
@@ -308,15 +308,15 @@ namespace Autodesk.CodeChecking.Concrete
         /// </summary>
         private unsafe void RebarTest()
         {
-            RcUtils.RcGeometry* geometry = Module1.hy(m_pSection);
-            ulong count = Module1.gm(geometry);
+            RcUtils.RcGeometry* geometry = Module1.GetGeometry(m_pSection);
+            ulong count = Module1.PointCount(geometry);
             for (ulong i = 0; i < m_pSection->BarCount; i++)
             {
                 double x = m_pSection->Bars[3 * i], y = m_pSection->Bars[3 * i + 1];
                 bool inside = false;
                 for (ulong j = 0, k = count - 1; j < count; k = j++)
                 {
-                    double* p = Module1.gp(geometry, j), q = Module1.gp(geometry, k);
+                    double* p = Module1.GetPoint(geometry, j), q = Module1.GetPoint(geometry, k);
                     if ((p[1] > y) != (q[1] > y) && x < p[0] + (y - p[1]) * (q[0] - p[0]) / (q[1] - p[1]))
                     {
                         inside = !inside;
@@ -376,7 +376,7 @@ namespace Autodesk.CodeChecking.Concrete
         public unsafe SetOfForces GetForces(ResultType resType)
         {
             CheckResultsAvailability();
-            double* forces = Module1.hg(m_pSection, resType2SP(resType));
+            double* forces = Module1.GetForces(m_pSection, resType2SP(resType));
             // The engine's moments have the opposite sign to this API's.
             return new SetOfForces(forces[0], -forces[1], -forces[2]);
         }
@@ -388,7 +388,7 @@ namespace Autodesk.CodeChecking.Concrete
             // Both moments are negated before reaching the engine, so the engine uses the opposite
             // moment sign convention to this API. The native result sets m_bSolved before anything
             // is thrown.
-            byte b = (Module1.ho(this.m_pSection, designAxialForce, -designMomentX, -designMomentY)) ? (byte)1 : (byte)0;
+            byte b = (Module1.SolveResistance(this.m_pSection, designAxialForce, -designMomentX, -designMomentY)) ? (byte)1 : (byte)0;
             this.m_bSolved = (b != 0);
             if (b == 0)
                 throw new System.Exception("Internal error in the SolveResistance method.");
@@ -404,11 +404,11 @@ namespace Autodesk.CodeChecking.Concrete
             this.RebarTest();
             if (axis == Axis.XAxis)
             {
-                this.m_bSolved = Module1.ho(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.XAxis, resultAsPositive);
+                this.m_bSolved = Module1.SolveResistance(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.XAxis, resultAsPositive);
             }
             else
             {
-                this.m_bSolved = Module1.ho(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.YAxis, resultAsPositive);
+                this.m_bSolved = Module1.SolveResistance(m_pSection, RcUtils.ProblemType.RcMoment, actingAxialForce, RcUtils.AXIS_TYPE.YAxis, resultAsPositive);
             }
             if (!this.m_bSolved)
                 throw new Exception("Internal error in the SolveResistanceM method.");
@@ -425,7 +425,7 @@ namespace Autodesk.CodeChecking.Concrete
             {
                 throw new System.Exception("Calculation are not performed.");
             }
-            return Module1.hj(m_pSection);
+            return Module1.GetNeutralAxisDistance(m_pSection);
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace Autodesk.CodeChecking.Concrete
             {
                 throw new Exception("Calculation are not performed.");
             }
-            return Module1.hi(m_pSection);
+            return Module1.GetNeutralAxisAngle(m_pSection);
         }
 
         /// <summary>
@@ -451,7 +451,7 @@ namespace Autodesk.CodeChecking.Concrete
             {
                 throw new System.Exception("Calculation are not performed.");
             }
-            return Module1.hh(m_pSection);
+            return Module1.GetConcreteStressArea(m_pSection);
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace Autodesk.CodeChecking.Concrete
 
         private unsafe double StrainToStress(double Strain)
         {
-            return Module1.ih(Strain, m_Steel);
+            return Module1.SteelStress(Strain, m_Steel);
         }
 
         [HandleProcessCorruptedStateExceptions]
