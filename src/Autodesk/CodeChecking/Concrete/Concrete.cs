@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 
 namespace Autodesk.CodeChecking.Concrete
 {
@@ -246,9 +245,9 @@ namespace Autodesk.CodeChecking.Concrete
         /// The native record is freed only when disposing explicitly; a finalizer-style call with
         /// false does nothing here.
         /// </summary>
-        protected virtual unsafe void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual unsafe void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 ReleaseNative();
             }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
-using System.Runtime.ExceptionServices;
 
 namespace Autodesk.CodeChecking.Concrete
 {
@@ -129,7 +127,6 @@ namespace Autodesk.CodeChecking.Concrete
         /// A negative value from the native call on the outline means clockwise; zero, for a
         /// degenerate outline, reports counter-clockwise.
         /// </summary>
-        [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool isClockwiseOrientation()
         {
             ulong result;
@@ -153,10 +150,9 @@ namespace Autodesk.CodeChecking.Concrete
         /// Both branches release the native block, so it is freed on explicit dispose as well as
         /// from a finalizer path.
         /// </summary>
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 ReleaseNative();
             }

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 namespace Autodesk.CodeChecking.Concrete
 {
@@ -22,7 +21,6 @@ namespace Autodesk.CodeChecking.Concrete
             this.m_pGeometry = pGeometry;
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public virtual unsafe bool MoveNext()
         {
             this.position++;

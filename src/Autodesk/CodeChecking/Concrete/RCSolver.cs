@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
-using System.Runtime.ExceptionServices;
 using System.Security;
 
 namespace Autodesk.CodeChecking.Concrete
@@ -398,7 +396,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// Solves for the resisting moment about one axis under a given axial force. A failed solve
         /// leaves m_bSolved false and then throws.
         /// </summary>
-        private unsafe void solveResistanceM_(double actingAxialForce, Axis axis, [MarshalAs(UnmanagedType.U1)] bool resultAsPositive)
+        private unsafe void solveResistanceM_(double actingAxialForce, Axis axis, bool resultAsPositive)
         {
             CheckMembers();
             this.RebarTest();
@@ -457,10 +455,9 @@ namespace Autodesk.CodeChecking.Concrete
         /// <summary>
         /// Both paths release the native section, whether disposing explicitly or from a finalizer.
         /// </summary>
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 ReleaseNative();
                 return;

@@ -1,6 +1,5 @@
 using System;
 using System.Security;
-using System.Runtime.InteropServices;
 
 namespace Autodesk.CodeChecking.Concrete
 {
@@ -61,7 +60,6 @@ namespace Autodesk.CodeChecking.Concrete
         /// Two rebars are equal when Point2D.Equals holds for their centres and their areas differ
         /// by less than 2^-46 (about 1.42e-14).
         /// </summary>
-        [return: MarshalAs(UnmanagedType.U1)]
         public override bool Equals(Object obj)
         {
             // Check for null values and compare run-time types.

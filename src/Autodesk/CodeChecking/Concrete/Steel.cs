@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
-using System.Runtime.ExceptionServices;
 
 namespace Autodesk.CodeChecking.Concrete
 {
@@ -82,10 +80,9 @@ namespace Autodesk.CodeChecking.Concrete
             return Module1.SteelStress(Strain, m_Steel);
         }
 
-        [HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose(bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 ReleaseNative();
             }
