@@ -194,7 +194,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             get
             {
-                switch (*(int*)m_Concrete)
+                switch (m_Concrete->Code)
                 {
                     case 1:
                         return StressDiagramType.Rectangular;
@@ -218,22 +218,22 @@ namespace Autodesk.CodeChecking.Concrete
                 switch (value)
                 {
                     case StressDiagramType.Rectangular:
-                        *(int*)m_Concrete = 1;
+                        m_Concrete->Code = 1;
                         break;
                     case StressDiagramType.Linear:
-                        *(int*)m_Concrete = 2;
+                        m_Concrete->Code = 2;
                         break;
                     case StressDiagramType.Bilinear:
-                        *(int*)m_Concrete = 5;
+                        m_Concrete->Code = 5;
                         break;
                     case StressDiagramType.ParabolicRectangular:
-                        *(int*)m_Concrete = 6;
+                        m_Concrete->Code = 6;
                         break;
                     case StressDiagramType.PowerRectangular:
-                        *(int*)m_Concrete = 7;
+                        m_Concrete->Code = 7;
                         break;
                     case StressDiagramType.BilinearRectangular:
-                        *(int*)m_Concrete = 9;
+                        m_Concrete->Code = 9;
                         break;
                     default:
                         throw new ArgumentException("Unsupported stress-strain relation", ConcreteExceptionEnum.StressDiagType.ToString());

@@ -129,16 +129,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// </summary>
         public unsafe bool isClockwiseOrientation()
         {
-            ulong result;
-            if (0.0 > Module1.SignedArea(Module1.GetPoints(this.m_Geometry)))
-            {
-                result = 1uL;
-            }
-            else
-            {
-                result = 0uL;
-            }
-            return result != 0uL;
+            return 0.0 > Module1.SignedArea(Module1.GetPoints(this.m_Geometry));
         }
 
         public virtual unsafe System.Collections.IEnumerator GetEnumerator()

@@ -27,7 +27,7 @@ namespace Autodesk.CodeChecking.Concrete
             // Casting position to an unsigned 64-bit value lets it be compared with the native
             // unsigned count. Position is never negative at this point, so the cast keeps its
             // value.
-            return (ulong)(long)this.position < Module1.PointCount(Module1.GetPoints(this.m_pGeometry));
+            return (ulong)this.position < Module1.PointCount(Module1.GetPoints(this.m_pGeometry));
         }
 
         public virtual void Reset()

@@ -52,7 +52,7 @@ namespace Autodesk.CodeChecking.Concrete
         /// </summary>
         public override string ValueString
         {
-            get { return Value.ToString(); ; }
+            get { return Value.ToString(); }
         }
     };
 

@@ -386,9 +386,8 @@ namespace Autodesk.CodeChecking.Concrete
             // Both moments are negated before reaching the engine, so the engine uses the opposite
             // moment sign convention to this API. The native result sets m_bSolved before anything
             // is thrown.
-            byte b = (Module1.SolveResistance(this.m_pSection, designAxialForce, -designMomentX, -designMomentY)) ? (byte)1 : (byte)0;
-            this.m_bSolved = (b != 0);
-            if (b == 0)
+            this.m_bSolved = Module1.SolveResistance(this.m_pSection, designAxialForce, -designMomentX, -designMomentY);
+            if (!this.m_bSolved)
                 throw new System.Exception("Internal error in the SolveResistance method.");
         }
 

@@ -63,15 +63,14 @@ namespace Autodesk.CodeChecking.Concrete
         public override bool Equals(Object obj)
         {
             // Check for null values and compare run-time types.
-            Rebar rbr;
-            rbr = (obj as Rebar);
+            Rebar rbr = obj as Rebar;
             bool retVal = false;
             if (rbr != null)
             {
                 Point2D pt = new Point2D(_x, _y);
                 retVal = new Point2D(rbr._x, rbr._y).Equals(pt);
                 if (retVal)
-                    retVal = Math.Abs(rbr._area - _area) < 1.4210854715202004e-14 ? true : false;
+                    retVal = Math.Abs(rbr._area - _area) < 1.4210854715202004e-14;
             }
 
             return retVal;

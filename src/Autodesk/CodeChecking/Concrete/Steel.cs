@@ -61,7 +61,7 @@ namespace Autodesk.CodeChecking.Concrete
         {
             get
             {
-                return *(double*)m_Steel;
+                return m_Steel->ModulusOfElasticity;
             }
             set
             {
@@ -71,7 +71,7 @@ namespace Autodesk.CodeChecking.Concrete
                 {
                     throw new ArgumentException("The concrete modulus of elasticity (Young modulus) must greater than 0.0", SteelExceptionEnum.ModulusOfElasticity.ToString());
                 }
-                *(double*)m_Steel = value;
+                m_Steel->ModulusOfElasticity = value;
             }
         }
 
