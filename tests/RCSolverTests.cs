@@ -33,7 +33,7 @@ public class RCSolverTests
         new Rebar(0.05, 0.05, 3.14e-4), new Rebar(0.25, 0.05, 3.14e-4), new Rebar(0.05, 0.45, 3.14e-4), new Rebar(0.25, 0.45, 3.14e-4)
     };
 
-    // SPEC.md's reference rectangle, its corner bars, the steel and the given concrete.
+    // The reference rectangle (0.3 m x 0.5 m), its corner bars, the steel and the given concrete.
     static RCSolver Reference(Concrete concrete, List<Rebar> rebars = null)
     {
         using (Geometry geometry = Outline(0, 0, 0.3, 0, 0.3, 0.5, 0, 0.5))
